@@ -11,7 +11,7 @@ namespace BelvoTra
 // Das Ziel steht im EnvironmentVariableDataBlock (PreferEnvironmentPath); so kann es auch eine Web-Adresse sein.
 private static void CreateWindowsShortcut(string lnkPath, string targetPath, string workingDir, string description, string iconLocation, string arguments)
 {
-    string iconFile = iconLocation ?? "";
+    string iconFile = iconLocation;
     int iconIndex = 0;
     int comma = iconFile.LastIndexOf(',');
     if (comma >= 0)
@@ -35,9 +35,8 @@ private static void CreateWindowsShortcut(string lnkPath, string targetPath, str
 
         foreach (string text in new[] { description, workingDir, arguments, iconFile })
         {
-            string value = text ?? "";
-            w.Write((ushort)value.Length);
-            w.Write(Encoding.Unicode.GetBytes(value));
+            w.Write((ushort)text.Length);
+            w.Write(Encoding.Unicode.GetBytes(text));
         }
 
         byte[] targetAnsi = new byte[260];
