@@ -130,6 +130,7 @@ private void EnsureProblemloesungenFolderIcon()
     {
         Directory.CreateDirectory(KundenToolsDesktopDir);
         string iconPath = Path.Combine(KundenToolsDesktopDir, "ALVENEX Kunden - Tools.ico");
+        try { File.SetAttributes(iconPath, FileAttributes.Normal); } catch { }
         File.WriteAllBytes(iconPath, Convert.FromBase64String(ProblemFolderIconBase64));
 
         string iniPath = Path.Combine(KundenToolsDesktopDir, "desktop.ini");
@@ -140,10 +141,8 @@ private void EnsureProblemloesungenFolderIcon()
             "IconIndex=0" + Environment.NewLine +
             "InfoTip=PC-Zenvaro Kunden-Tools: Fernwartung, monatliche Updates, AutoScreenshot, Info-Webseite und Benutzerpflichten" + Environment.NewLine +
             "LocalizedResourceName=ALVENEX Kunden - Tools" + Environment.NewLine;
-        File.WriteAllText(iniPath, ini, Encoding.Unicode);
-
-        try { File.SetAttributes(iconPath, FileAttributes.Normal); } catch { }
         try { File.SetAttributes(iniPath, FileAttributes.Normal); } catch { }
+        File.WriteAllText(iniPath, ini, Encoding.Unicode);
 
         File.SetAttributes(iconPath, FileAttributes.Hidden | FileAttributes.System | FileAttributes.Archive);
         File.SetAttributes(iniPath, FileAttributes.Hidden | FileAttributes.System | FileAttributes.Archive);
