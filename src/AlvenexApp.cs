@@ -124,14 +124,14 @@ private void MigrateOldProblemloesungenFolderName()
     }
 }
 
-private void EnsureProblemloesungenFolderIcon()
+private void EnsureKundenToolsFolderIcon()
 {
     try
     {
         Directory.CreateDirectory(KundenToolsDesktopDir);
         string iconPath = Path.Combine(KundenToolsDesktopDir, "ALVENEX Kunden - Tools.ico");
         try { File.SetAttributes(iconPath, FileAttributes.Normal); } catch { }
-        File.WriteAllBytes(iconPath, Convert.FromBase64String(ProblemFolderIconBase64));
+        File.WriteAllBytes(iconPath, Convert.FromBase64String(KundenToolsFolderIconBase64));
 
         string iniPath = Path.Combine(KundenToolsDesktopDir, "desktop.ini");
         string ini =
@@ -459,7 +459,7 @@ private void CreateCustomerToolDesktopShortcuts()
 
         EnsureCustomerToolSubfoldersAndMoveLooseFiles();
         MigrateOldProblemloesungenFolderName();
-        EnsureProblemloesungenFolderIcon();
+        EnsureKundenToolsFolderIcon();
         CleanupOldDesktopRootLinks();
 
         string infoSammlungIconPath = Path.Combine(KundenToolsTargetDir, "ALVENEX Info Sammlung fuer Kunden.ico");
@@ -546,7 +546,7 @@ private void CreateCustomerToolDesktopShortcuts()
         CreateInfoSammlungDesktopRootLink();
         CreateBenutzerpflichtenStartfensterShortcuts();
         CreateUpdateAssistentStartfensterShortcuts();
-        EnsureProblemloesungenFolderIcon();
+        EnsureKundenToolsFolderIcon();
     }
     catch (Exception ex)
     {
