@@ -543,7 +543,7 @@ private void CreateCustomerToolDesktopShortcuts()
 
         CreateFernwartungDesktopRootLink();
 
-        CreateInfoSammlungDesktopRootLink();
+        CreateInfoSammlungKiToolsLink();
         CreateBenutzerpflichtenStartfensterShortcuts();
         CreateUpdateAssistentStartfensterShortcuts();
         EnsureKundenToolsFolderIcon();
@@ -637,7 +637,7 @@ private void CreateUpdateAssistentStartfensterShortcuts()
 }
 
 // Info-Sammlung-Web-Link direkt im KI-Tools-Ordner verankern.
-private void CreateInfoSammlungDesktopRootLink()
+private void CreateInfoSammlungKiToolsLink()
 {
     try
     {
@@ -646,16 +646,16 @@ private void CreateInfoSammlungDesktopRootLink()
             ? infoIconPath
             : @"%SystemRoot%\System32\SHELL32.dll,23";
 
-        string rootLink = Path.Combine(KundenToolsTargetDir, "ALVENEX Info Sammlung für Kunden.lnk");
+        string kiToolsLink = Path.Combine(KundenToolsTargetDir, "ALVENEX Info Sammlung für Kunden.lnk");
         CreateWindowsShortcut(
-            lnkPath: rootLink,
+            lnkPath: kiToolsLink,
             targetPath: InfoSammlungOnlineUrl,
             workingDir: KundenToolsTargetDir,
             description: "PC-Zenvaro Info-Sammlung im Web öffnen. Immer aktuelle Kundeninformationen direkt von HiDrive laden.",
             iconLocation: webIconLocation,
             arguments: "");
 
-        LogUi("Info-Sammlung-Weblink direkt im KI-Tools-Ordner erstellt/aktualisiert: " + rootLink + " -> https://kundeninfo.example/updates/info-sammlung.html");
+        LogUi("Info-Sammlung-Weblink direkt im KI-Tools-Ordner erstellt/aktualisiert: " + kiToolsLink + " -> https://kundeninfo.example/updates/info-sammlung.html");
     }
     catch (Exception ex)
     {
