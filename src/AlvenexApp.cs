@@ -480,7 +480,7 @@ private void CreateCustomerToolDesktopShortcuts()
                 continue;
 
             string shortcutName = GetShortcutFileNameForCustomerTool(tool.FileName);
-            string downloadsLink = Path.Combine(KundenToolsDesktopDir, shortcutName);
+            string desktopLink = Path.Combine(KundenToolsDesktopDir, shortcutName);
             string kiToolsLink = Path.Combine(KundenToolsTargetDir, shortcutName);
 
             if (ext.Equals(".html", StringComparison.OrdinalIgnoreCase) || ext.Equals(".htm", StringComparison.OrdinalIgnoreCase))
@@ -521,13 +521,13 @@ private void CreateCustomerToolDesktopShortcuts()
             string iconLocation = targetExe + ",0";
 
             CreateWindowsShortcut(
-                lnkPath: downloadsLink,
+                lnkPath: desktopLink,
                 targetPath: targetExe,
                 workingDir: KundenToolsTargetDir,
                 description: GetShortcutDescriptionForCustomerTool(tool.FileName),
                 iconLocation: iconLocation,
                 arguments: "");
-            LogUi("Desktop-Ordner-Link erstellt/aktualisiert: " + downloadsLink);
+            LogUi("Desktop-Ordner-Link erstellt/aktualisiert: " + desktopLink);
 
             CreateWindowsShortcut(
                 lnkPath: kiToolsLink,
@@ -583,15 +583,15 @@ private void CreateBenutzerpflichtenStartfensterShortcuts()
             "/startfenster");
         LogUi("Benutzerpflichten-Startfenster-Link in KI-Tools erstellt/aktualisiert: " + kiToolsLink);
 
-        string downloadsLink = Path.Combine(KundenToolsDesktopDir, shortcutName);
+        string desktopLink = Path.Combine(KundenToolsDesktopDir, shortcutName);
         CreateWindowsShortcut(
-            downloadsLink,
+            desktopLink,
             exePath,
             KundenToolsLogsDir,
             description,
             iconLocation,
             "/startfenster");
-        LogUi("Benutzerpflichten-Startfenster-Link in ALVENEX Kunden - Tools erstellt/aktualisiert: " + downloadsLink);
+        LogUi("Benutzerpflichten-Startfenster-Link in ALVENEX Kunden - Tools erstellt/aktualisiert: " + desktopLink);
     }
     catch (Exception ex)
     {
@@ -622,9 +622,9 @@ private void CreateUpdateAssistentStartfensterShortcuts()
             CreateWindowsShortcut(kiToolsLink, exePath, KundenToolsLogsDir, description, iconLocation, "/startfenster");
             LogUi("Update-Assistent-Startfenster-Link in KI-Tools erstellt/aktualisiert: " + kiToolsLink);
 
-            string downloadsLink = Path.Combine(KundenToolsDesktopDir, linkName);
-            CreateWindowsShortcut(downloadsLink, exePath, KundenToolsLogsDir, description, iconLocation, "/startfenster");
-            LogUi("Update-Assistent-Startfenster-Link in ALVENEX Kunden - Tools erstellt/aktualisiert: " + downloadsLink);
+            string desktopLink = Path.Combine(KundenToolsDesktopDir, linkName);
+            CreateWindowsShortcut(desktopLink, exePath, KundenToolsLogsDir, description, iconLocation, "/startfenster");
+            LogUi("Update-Assistent-Startfenster-Link in ALVENEX Kunden - Tools erstellt/aktualisiert: " + desktopLink);
         };
 
         createOne("PC-Zenvaro Update Assistent.exe", "PC-Zenvaro Update Assistent Startfenster.lnk", "PC-Zenvaro Update-Assistent: Wartungs-Erinnerungsfenster anzeigen und danach den normalen Ablauf starten.");
