@@ -497,7 +497,7 @@ private void CreateCustomerToolDesktopShortcuts()
                     description: GetShortcutDescriptionForCustomerTool(tool.FileName),
                     iconLocation: webIconLocation,
                     arguments: "");
-                LogUi("Desktop-Ordner-Weblink zur Info-Sammlung erstellt/aktualisiert: " + infoLinkDesktop + " -> https://kundeninfo.example/updates/info-sammlung.html");
+                LogUi("Desktop-Ordner-Weblink zur Info-Sammlung erstellt/aktualisiert: " + infoLinkDesktop + " -> " + InfoSammlungOnlineUrl);
 
                 string infoLinkKi = Path.Combine(KundenToolsTargetDir, "ALVENEX Info Sammlung für Kunden.lnk");
                 CreateWindowsShortcut(
@@ -507,7 +507,7 @@ private void CreateCustomerToolDesktopShortcuts()
                     description: GetShortcutDescriptionForCustomerTool(tool.FileName),
                     iconLocation: webIconLocation,
                     arguments: "");
-                LogUi("KI-Tools-Weblink zur Info-Sammlung erstellt/aktualisiert: " + infoLinkKi + " -> https://kundeninfo.example/updates/info-sammlung.html");
+                LogUi("KI-Tools-Weblink zur Info-Sammlung erstellt/aktualisiert: " + infoLinkKi + " -> " + InfoSammlungOnlineUrl);
                 continue;
             }
 
@@ -655,7 +655,7 @@ private void CreateInfoSammlungKiToolsLink()
             iconLocation: webIconLocation,
             arguments: "");
 
-        LogUi("Info-Sammlung-Weblink direkt im KI-Tools-Ordner erstellt/aktualisiert: " + kiToolsLink + " -> https://kundeninfo.example/updates/info-sammlung.html");
+        LogUi("Info-Sammlung-Weblink direkt im KI-Tools-Ordner erstellt/aktualisiert: " + kiToolsLink + " -> " + InfoSammlungOnlineUrl);
     }
     catch (Exception ex)
     {
