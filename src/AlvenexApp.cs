@@ -162,7 +162,7 @@ private void EnsureKundenToolsFolderIcon()
             var psi = new ProcessStartInfo
             {
                 FileName = "attrib.exe",
-                Arguments = "+s +r \"" + @"D:\Eigene Dateien\Desktop\ALVENEX Kunden - Tools" + "\"",
+                Arguments = "+s +r \"" + KundenToolsDesktopDir + "\"",
                 UseShellExecute = false,
                 CreateNoWindow = true
             };
@@ -174,7 +174,7 @@ private void EnsureKundenToolsFolderIcon()
         }
 
         RefreshWindowsIconCacheHint();
-        LogUi("Rotes ALVENEX Kunden-Tools-Ordnersymbol gesetzt/erzwungen: " + @"D:\Eigene Dateien\Desktop\ALVENEX Kunden - Tools");
+        LogUi("Rotes ALVENEX Kunden-Tools-Ordnersymbol gesetzt/erzwungen: " + KundenToolsDesktopDir);
     }
     catch (Exception ex)
     {
